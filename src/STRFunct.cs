@@ -21,7 +21,7 @@ namespace WebDAVClientLib
 		public static int _GetLastError()
 		{
 			Win32Exception win32Exception = new Win32Exception(Marshal.GetLastWin32Error());
-			return win32Exception.ErrorCode;
+			return win32Exception.NativeErrorCode;
 		}
 		public static string _GetLastErrorText(int iErrorNumber)
 		{
@@ -275,7 +275,7 @@ namespace WebDAVClientLib
 					strValuePart = strValue.Substring(0, iFindPos);
 
 					// Copy rest by removing the parameter
-					strValue = strValue.Substring(iFindPos + 1, strValue.Length - iFindPos - 1);
+					strValue = strValue.Substring(iFindPos + strSearchvalue.Length);
 				}
 				else
 				{

@@ -9,11 +9,6 @@ namespace Example
 	{
 		public static int Main(string[] args)
 		{
-			if (args.Length != 4)
-			{
-				Console.WriteLine("Usage: Example <INI file> <server IPv4 address> <user> <password>");
-				return 2;
-			}
 			string strINIFileName = Path.GetFullPath(args[0]);
 			LOGFILE.LogFileName = Path.Combine(Path.GetDirectoryName(strINIFileName), "Example.log");
 			if (!STRFunct._IsIP(args[1]))

@@ -19,7 +19,7 @@ namespace WebDAVClientLib
 		 string filePath);
 
 		[DllImport("kernel32.dll", CharSet = CharSet.Unicode, EntryPoint = "WritePrivateProfileStringW", ExactSpelling = true)]
-		private static extern long WritePrivateProfileString(
+		private static extern int WritePrivateProfileString(
 		 String section,
 		 String key,
 		 String val,

@@ -216,7 +216,7 @@ namespace WebDAVClientLib
 				counter = 64;
 			}
 
-			iRestVar = Math.Round(Convert.ToDouble(iPhysMem / counter));
+			iRestVar = Math.Round(Convert.ToDouble(iPhysMem) / counter);
 			if (iRestVar > i)
 			{
 				while (!found && i <= 192)
@@ -295,7 +295,7 @@ namespace WebDAVClientLib
 			string strValue;
 			if (_CheckIsInStr(strText, strChar))
 			{
-				strValue = strText.Substring(strText.LastIndexOf(strChar) + strChar.Length);
+				strValue = strText.Substring(strText.ToUpper().LastIndexOf(strChar.ToUpper()) + strChar.Length);
 			}
 			else
 			{
@@ -308,7 +308,7 @@ namespace WebDAVClientLib
 			string iFindPos;
 			if (_CheckIsInStr(strText, strChar))
 			{
-				iFindPos = strText.Substring(0, strText.IndexOf(strChar));
+				iFindPos = strText.Substring(0, strText.ToUpper().IndexOf(strChar.ToUpper()));
 			}
 			else
 			{
@@ -673,7 +673,7 @@ namespace WebDAVClientLib
 				else if (iPos == -1)
 				{
 					// Parameter wurde nicht gefunden, dann den Rest als Wert kopieren
-					strBack = strInput;
+					strBack = strBack + strInput;
 					strInput = "";
 				}
 			}

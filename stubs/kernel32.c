@@ -241,7 +241,7 @@ static int _Rewrite(const char *strFile, const char *strSection, const char *str
 }
 
 // Sets strKey in [strSection] to strValue, or removes it when strValue is NULL; nonzero on success
-int64_t WritePrivateProfileStringW(const uint16_t *wstrSection, const uint16_t *wstrKey, const uint16_t *wstrValue, const uint16_t *wstrFile)
+int WritePrivateProfileStringW(const uint16_t *wstrSection, const uint16_t *wstrKey, const uint16_t *wstrValue, const uint16_t *wstrFile)
 {
 	char *strSection = _Utf8(wstrSection), *strKey = _Utf8(wstrKey), *strValue = _Utf8(wstrValue), *strFile = _Utf8(wstrFile);
 	int iResult = _Rewrite(strFile, strSection, strKey, strValue, NULL);

@@ -72,6 +72,9 @@ namespace WebDAVClientLib.Tests
 			strValue = "\"a;b\";c";
 			Assert.Equal("a;b", STRFunct._GetParameter(ref strValue, ";"));
 			Assert.Equal("c", strValue);
+			strValue = "a;\"b;c\"";
+			Assert.Equal("a", STRFunct._GetParameter(ref strValue, ";"));
+			Assert.Equal("b;c", STRFunct._GetParameter(ref strValue, ";"));
 
 			Assert.Equal("007", STRFunct._PreFill("7", 3, "0"));
 			Assert.Equal(2, STRFunct._Mod(17, 5));

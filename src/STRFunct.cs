@@ -39,31 +39,31 @@ namespace WebDAVClientLib
 
 		public static string _CreateSQLFieldValueByValue(string strValue, bool bValueisInt, bool bAsCompare)
 		{
-			string srtSQLFieldValue = "";
+			string strSQLFieldValue = "";
 			if (strValue == "")
 			{
-				srtSQLFieldValue = " NULL";
+				strSQLFieldValue = " NULL";
 				if (bAsCompare)
 				{
-					srtSQLFieldValue = " Is" + srtSQLFieldValue;
+					strSQLFieldValue = " Is" + strSQLFieldValue;
 				}
 			}
 			else
 			{
 				if (bValueisInt)
 				{
-					srtSQLFieldValue = strValue.Replace(",", ".");
+					strSQLFieldValue = strValue.Replace(",", ".");
 				}
 				else
 				{
-					srtSQLFieldValue = " '" + _ReplaceInvertedComma(strValue) + "'";
+					strSQLFieldValue = " '" + _ReplaceInvertedComma(strValue) + "'";
 				}
 				if (bAsCompare)
 				{
-					srtSQLFieldValue = " =" + srtSQLFieldValue;
+					strSQLFieldValue = " =" + strSQLFieldValue;
 				}
 			}
-			return srtSQLFieldValue;
+			return strSQLFieldValue;
 		}
 		public static bool _CheckIsInStr(string strValue, string strSearchvalue)
 		{
@@ -305,16 +305,16 @@ namespace WebDAVClientLib
 		}
 		public static string _GetStringByCharFROMLeft(string strText, string strChar)
 		{
-			string iFindPos;
+			string strValue;
 			if (_CheckIsInStr(strText, strChar))
 			{
-				iFindPos = strText.Substring(0, strText.ToUpper().IndexOf(strChar.ToUpper()));
+				strValue = strText.Substring(0, strText.ToUpper().IndexOf(strChar.ToUpper()));
 			}
 			else
 			{
-				iFindPos = strText;
+				strValue = strText;
 			}
-			return iFindPos;
+			return strValue;
 		}
 		public static string _GetStringByCharAndNumberFROMLeft(string strText, string strChar, int iNumber)
 		{

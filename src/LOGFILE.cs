@@ -114,7 +114,7 @@ namespace WebDAVClientLib
 		}
 		private static void _LogToFileWrite(string strModulName, string strProcedureName, string strText)
 		{
-			StreamWriter myStreamFile = default(StreamWriter);
+			StreamWriter myStreamFile = null;
 			try
 			{
 				if (LogFileName == "")

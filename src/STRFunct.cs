@@ -428,29 +428,29 @@ namespace WebDAVClientLib
 				int i;
 				for (i = 0; i <= CodePwd.Length - 1; i = i + 2)
 				{
-					ascCodePwd = Convert.ToChar(strKey.Substring(j, 1).ToString());
-					intHex = Convert.ToInt16(CodePwd.Substring(i, 2).ToString(), 16);
+					ascCodePwd = Convert.ToChar(strKey.Substring(j, 1));
+					intHex = Convert.ToInt16(CodePwd.Substring(i, 2), 16);
 					Pwd = Pwd + Convert.ToChar(ascCodePwd ^ intHex).ToString();
 					j = j + 1;
 				}
 			}
 			catch
 			{
-				Pwd = CodePwd.ToString();
+				Pwd = CodePwd;
 			}
 			if (Pwd.Length < 3)
 			{
-				return Pwd.ToString();
+				return Pwd;
 			}
 			else
 			{
 				if (Pwd.Substring(0, 3).Equals("úúú") && Pwd.Substring(Pwd.Length - 3, 3).Equals("úúú"))
 				{
-					return Pwd.Substring(3, Pwd.Length - 6).ToString();
+					return Pwd.Substring(3, Pwd.Length - 6);
 				}
 				else
 				{
-					return Pwd.ToString();
+					return Pwd;
 				}
 			}
 		}
@@ -483,9 +483,9 @@ namespace WebDAVClientLib
 				int i;
 				for (i = 0; i <= CodePwd.Length - 1; i = i + 1)
 				{
-					int ascKey = Convert.ToChar(strKey.Substring(i, 1).ToString());
-					ascCodePwd = Convert.ToChar(CodePwd.Substring(i, 1).ToString());
-					shex = Conversion.Hex(ascKey ^ ascCodePwd).ToString();
+					int ascKey = Convert.ToChar(strKey.Substring(i, 1));
+					ascCodePwd = Convert.ToChar(CodePwd.Substring(i, 1));
+					shex = Conversion.Hex(ascKey ^ ascCodePwd);
 					if (shex.Length == 1)
 					{
 						shex = "0" + shex;
@@ -495,9 +495,9 @@ namespace WebDAVClientLib
 			}
 			catch
 			{
-				strCode = CodePwd.ToString();
+				strCode = CodePwd;
 			}
-			return strCode.ToString();
+			return strCode;
 		}
 		public static string _TextDecrypt(string CodePwd, string strKey)
 		{
@@ -528,17 +528,17 @@ namespace WebDAVClientLib
 					int i;
 					for (i = 0; i <= CodePwd.Length - 1; i = i + 2)
 					{
-						ascCodePwd = Convert.ToChar(strKey.Substring(j, 1).ToString());
-						intHex = Convert.ToInt16(CodePwd.Substring(i, 2).ToString(), 16);
+						ascCodePwd = Convert.ToChar(strKey.Substring(j, 1));
+						intHex = Convert.ToInt16(CodePwd.Substring(i, 2), 16);
 						Pwd = Pwd + Convert.ToChar(ascCodePwd ^ intHex).ToString();
 						j = j + 1;
 					}
 				}
 				catch
 				{
-					Pwd = CodePwd.ToString();
+					Pwd = CodePwd;
 				}
-				return Pwd.ToString();
+				return Pwd;
 			}
 		}
 		public static string _GetLongIPAddress(string strIPAddress)

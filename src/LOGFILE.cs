@@ -154,6 +154,6 @@ namespace WebDAVClientLib
 			{
 			}
 		}
-	}
 		#endregion
 	}
+}

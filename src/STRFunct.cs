@@ -10,7 +10,7 @@ using Microsoft.VisualBasic;
 
 namespace WebDAVClientLib
 {
-		public class STRFunct
+	public class STRFunct
 	{
 		[DllImport("kernel32.dll")]
 		private static extern int GetLastError();
